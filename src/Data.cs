@@ -44,6 +44,11 @@ namespace Diplomatie
         //nombre de direction possible 6 ou 8
         public int dirNb = 6;
 
+        // Empty value of the ground and deco grids: ground NONE is water, deco NONE is no deco.
+        public const int NONE = 0;
+        // Ground that holds no deco (Generator.deleteDeco clears it) and is not the empty one.
+        public const int stoneGround = 4;
+
         //info cost
         public int buildingCost = 250;
         public int evolveCost = 50;
