@@ -25,7 +25,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), displayName);
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), displayName);
             Directory.CreateDirectory(folder);
             return Complete(new StorageContainer(folder), callback, state);
         }

@@ -21,6 +21,7 @@ namespace Diplomatie.Tests
     sealed class Session : IDisposable
     {
         [DllImport("libSDL2-2.0.so.0")] private static extern int SDL_NumJoysticks();
+        [DllImport("libSDL2-2.0.so.0")] private static extern int SDL_PushEvent(byte[] sdlEvent);
 
         private static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
 
@@ -46,11 +47,13 @@ namespace Diplomatie.Tests
 
         public readonly Game1 G;
         public readonly string Saves;
+        private readonly bool ownSaves;
         private readonly object platform;
         private readonly MethodInfo readEvents;
 
         private Session(int pads, string saves)
         {
+            ownSaves = saves == null;
             Saves = saves ?? Path.Combine(Path.GetTempPath(), "diplomatie-test-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Saves);
             G = new Game1();
@@ -64,13 +67,19 @@ namespace Diplomatie.Tests
             Frames(1);
         }
 
+        /// <summary>Runs n frames; only the last is drawn (software GL draws slowly), which MonoGame allows.</summary>
         public void Frames(int n)
         {
             for (int i = 0; i < n; i++)
-            {
-                readEvents.Invoke(platform, null);
-                G.RunOneFrame();
-            }
+                Frame(i == n - 1);
+        }
+
+        private void Frame(bool draw)
+        {
+            readEvents.Invoke(platform, null);
+            if (!draw)
+                G.SuppressDraw();
+            G.RunOneFrame();
         }
 
         /// <summary>Presses and releases a pad button (VirtualPad.A, ...), a frame each.</summary>
@@ -78,6 +87,16 @@ namespace Diplomatie.Tests
         {
             Hold(button, pad, 1);
             VirtualPad.Press(pad, button, false);
+            Frames(1);
+        }
+
+        /// <summary>Turns the mouse wheel (SDL_MOUSEWHEEL, its y at byte 20) for one frame.</summary>
+        public void Wheel(int clicks)
+        {
+            byte[] wheel = new byte[56];
+            BitConverter.GetBytes(0x403).CopyTo(wheel, 0);
+            BitConverter.GetBytes(clicks).CopyTo(wheel, 20);
+            SDL_PushEvent(wheel);
             Frames(1);
         }
 
@@ -93,6 +112,9 @@ namespace Diplomatie.Tests
 
         public Menu M { get { return G.getMenu(); } }
 
+        /// <summary>The drawing helper, with the loaded textures and the minimap.</summary>
+        public DrawSlave DS { get { return (DrawSlave)typeof(Game1).GetField("DS", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(G); } }
+
         /// <summary>Moves a pad's cursor to a point of the 800x600 layout with the D-pad.</summary>
         public void Aim(int x, int y, int pad = 0)
         {
@@ -104,8 +126,9 @@ namespace Diplomatie.Tests
                 VirtualPad.Press(pad, VirtualPad.Left, left);
                 VirtualPad.Press(pad, VirtualPad.Down, down);
                 VirtualPad.Press(pad, VirtualPad.Up, up);
-                Frames(1);
-                if (!(right || left || down || up))
+                bool there = !(right || left || down || up);
+                Frame(there);
+                if (there)
                     return;
             }
             throw new InvalidOperationException("the cursor did not reach " + x + "," + y);
@@ -119,6 +142,43 @@ namespace Diplomatie.Tests
             Press(VirtualPad.A, pad);
         }
 
+        /// <summary>
+        /// Moves pad 0's cursor over a case of the map (its middle, as MapDraw draws it) and checks
+        /// that the game reads that case under it.
+        /// </summary>
+        public void AimAt(Point c)
+        {
+            Vector2 size = G.getCaseSize();
+            Point view = D.getWindowManager().getPos(0);
+            float shift = c.Y % 2 == 0 ? size.X / 2 : 0;
+            Aim((int)(100 + c.X * size.X + shift + size.X / 2 - view.X), (int)(c.Y * size.Y + size.Y * 2 / 3 - view.Y));
+            Assert.Equal(c, D.getCursorCase(0));
+        }
+
+        /// <summary>From the welcome page to a free game of one player: Play, free game, Start, Go.</summary>
+        public void FreeGame()
+        {
+            Claim();
+            Click(0);
+            Click(3);
+            Click(1);
+            Click(0);
+            Assert.False(G.inMenu);
+        }
+
+        /// <summary>
+        /// Clears the world to land, the size given, with no camp; cities are then placed by the
+        /// game's own Data.setCity. The page and the players stay as they are.
+        /// </summary>
+        public void BlankWorld(int size = 18)
+        {
+            G.mapSize = new Point(size, size);
+            D.reset();
+            for (int x = 0; x < size; x++)
+                for (int y = 0; y < size; y++)
+                    D.getMap().setGround(new Point(x, y), 1);
+        }
+
         /// <summary>From the start to the main menu: pad 0 claims the game on the welcome page.</summary>
         public void Claim(int pad = 0)
         {
@@ -129,6 +189,8 @@ namespace Diplomatie.Tests
         {
             G.Dispose();
             Guide.IsTrialMode = true;
+            if (ownSaves && Directory.Exists(Saves))
+                Directory.Delete(Saves, true);
         }
     }
 }
