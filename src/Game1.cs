@@ -139,16 +139,16 @@ namespace Diplomatie
                 _ViewPortSplit[i].Width = (int)(a.Width / 2.0f);
                 _ViewPortSplit[i].Height = (int)(a.Height / 2.0f);
             }
-            // Each quarter is half the width and height; the base offset is halved as well, so
-            // with a 40,30 inset the first quarter starts at 20,15.
-            _ViewPortSplit[0].X = (int)(a.X / 2.0f);
-            _ViewPortSplit[0].Y = (int)(a.Y / 2.0f);
-            _ViewPortSplit[1].X = (int)(a.X / 2.0f)+ (int)(a.Width / 2.0f);
-            _ViewPortSplit[1].Y = (int)(a.Y / 2.0f);
-            _ViewPortSplit[2].X = (int)(a.X / 2.0f); 
-            _ViewPortSplit[2].Y = (int)(a.Y / 2.0f)+ (int)(a.Height / 2.0f);
-            _ViewPortSplit[3].X = (int)(a.X / 2.0f)+ (int)(a.Width / 2.0f);
-            _ViewPortSplit[3].Y = (int)(a.Y / 2.0f)+ (int)(a.Height / 2.0f);
+            // Each quarter is half the safe area's width and height, from its corner, so with a
+            // 40,30 inset the first quarter starts at 40,30.
+            _ViewPortSplit[0].X = a.X;
+            _ViewPortSplit[0].Y = a.Y;
+            _ViewPortSplit[1].X = a.X+ (int)(a.Width / 2.0f);
+            _ViewPortSplit[1].Y = a.Y;
+            _ViewPortSplit[2].X = a.X; 
+            _ViewPortSplit[2].Y = a.Y+ (int)(a.Height / 2.0f);
+            _ViewPortSplit[3].X = a.X+ (int)(a.Width / 2.0f);
+            _ViewPortSplit[3].Y = a.Y+ (int)(a.Height / 2.0f);
 
         }
         /// <summary>

@@ -89,9 +89,8 @@ namespace Diplomatie
         private void resetTown(int camp)
         {
             int cur = camp % 8;
-            // townNb % 8 limits the loop to towns past the first eight; with 8 or 16 towns no gift
-            // is cleared.
-            for (int i = 0 ; i < this.townNb%8; i++)
+            // Gifts exist between the first eight camps only.
+            for (int i = 0 ; i < this.townNb && i < 8; i++)
             {
                 for (int j = 0; j < 3; j++)
                 {
@@ -128,7 +127,7 @@ namespace Diplomatie
             {
                 D.getTexte().setDialogue(48);
             }
-            if (camp == 65)
+            if (camp == 6)
             {
                 D.getTexte().setDialogue(45);
             }
@@ -153,7 +152,6 @@ namespace Diplomatie
         }
         private void updateGift(int i)
         {
-            int testNb = 0; // make sure we have atleast one city to reduce gift
             int capa = getEmbassyCapacity(i);
             for (int camp2 = 0; camp2 < 8; camp2++)
             {
@@ -161,6 +159,7 @@ namespace Diplomatie
                 {
                     if (getGift(i, camp2, j - 1))
                     {
+                        int testNb = 0; // make sure we have atleast one city to reduce gift
                         // Each slot pays the embassy capacity per turn only if it holds that much.
                         if (ressource[i, j] >= capa)
                         {
@@ -172,8 +171,6 @@ namespace Diplomatie
                             this.useRessource(i + 8, j, capa);
                             testNb++;
                         }
-                        // testNb accumulates across camp2 and j, so once any payment succeeds the
-                        // gift is never cancelled later in this call.
                         if (testNb == 0)
                             this.setGift(i, camp2, j - 1, false);
                         else

@@ -85,6 +85,11 @@ namespace Diplomatie.Tests
                 Assert.Equal(2, s.G.getPlayerNb());
                 Assert.Equal(2f, s.G.masterScale);
                 Assert.Equal(s.G._Scale / 2, s.G.getScale());
+                // The four quarters fill the screen's safe area.
+                Viewport safe = s.G._ViewPortXBOX, first = s.G._ViewPortSplit[0], last = s.G._ViewPortSplit[3];
+                Assert.Equal(new Point(safe.X, safe.Y), new Point(first.X, first.Y));
+                Assert.InRange(safe.X + safe.Width - (last.X + last.Width), 0, 1);
+                Assert.InRange(safe.Y + safe.Height - (last.Y + last.Height), 0, 1);
             }, pads: 2);
         }
 
