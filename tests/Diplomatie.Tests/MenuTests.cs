@@ -59,18 +59,10 @@ namespace Diplomatie.Tests
                 s.Click(0);
                 Assert.Equal(5, s.M.getPage(0));
                 Assert.Equal(new Point(18, 18), s.G.mapSize);
-                Assert.NotEqual(-1, s.D.getMap().getCamp(s.D.getWindowManager().getPos(0) == Point.Zero ? Point.Zero : FindTown(s)));
+                Assert.Equal(0, s.D.getMap().getCamp(s.Tower(0)));
             });
         }
 
-        static Point FindTown(Session s)
-        {
-            for (int x = 0; x < s.G.mapSize.X; x++)
-                for (int y = 0; y < s.G.mapSize.Y; y++)
-                    if (s.D.getMap().getDeco(new Point(x, y)) == 5)
-                        return new Point(x, y);
-            return new Point(-1, -1);
-        }
 
         [Fact]
         public void TheTrialOffersBuyWhereTheFullVersionShowsTheCredits()

@@ -8,13 +8,8 @@ namespace Diplomatie.Tests
     {
         static readonly Point Home = new Point(8, 8);
 
-        /// <summary>A blank world with the player's city at Home and a rival's far from it, so nobody has won.</summary>
-        static void TwoCities(Session s)
-        {
-            s.BlankWorld();
-            s.D.setCity(Home, 0);
-            s.D.setCity(new Point(15, 15), 1);
-        }
+        /// <summary>The player's city, and a rival's far from it, so that nobody has won.</summary>
+        static readonly Point[] TwoCities = { Home, new Point(15, 15) };
 
         /// <summary>What a camp has paid out of a resource so far.</summary>
         static int Spent(Town T, int camp, int ress)
@@ -52,7 +47,7 @@ namespace Diplomatie.Tests
             Session.Play(s =>
             {
                 s.FreeGame();
-                TwoCities(s);
+                s.BlankWorld(TwoCities);
                 Town T = s.D.getTown();
                 Map map = s.D.getMap();
                 map.setDeco(new Point(9, 9), 2);
@@ -84,7 +79,7 @@ namespace Diplomatie.Tests
             Session.Play(s =>
             {
                 s.FreeGame();
-                TwoCities(s);
+                s.BlankWorld(TwoCities);
                 Town T = s.D.getTown();
                 T.addRessource(0, 0, 5000 + 1000);
                 s.Hold(VirtualPad.RightShoulder, 0, 1);
@@ -120,12 +115,10 @@ namespace Diplomatie.Tests
             Session.Play(s =>
             {
                 s.FreeGame();
-                s.BlankWorld();
+                s.BlankWorld(TwoCities);
                 Town T = s.D.getTown();
-                s.D.setCity(new Point(4, 4), 0);
-                s.D.setCity(new Point(12, 12), 1);
                 T.addRessource(0, 1, 100);
-                s.AimAt(new Point(12, 12));
+                s.AimAt(new Point(15, 15));
                 s.Press(VirtualPad.A);
                 Assert.Equal(13, s.M.getPage(0));
                 Assert.Equal(new Point(-3, 1), s.D.caseSelect[0]);
@@ -145,10 +138,8 @@ namespace Diplomatie.Tests
             Session.Play(s =>
             {
                 s.FreeGame();
-                s.BlankWorld();
+                s.BlankWorld(TwoCities);
                 Town T = s.D.getTown();
-                s.D.setCity(new Point(4, 4), 0);
-                s.D.setCity(new Point(12, 12), 1);
                 T.setAI(1, 1);
                 T.addRessource(1, 0, 10000);
                 s.Frames(10);
@@ -166,10 +157,8 @@ namespace Diplomatie.Tests
             Session.Play(s =>
             {
                 s.FreeGame();
-                s.BlankWorld();
-                s.D.setCity(new Point(4, 4), 0);
-                s.D.setCity(new Point(12, 12), 1);
-                s.D.deleteBuilding(new Point(4, 4), 0, 5);
+                s.BlankWorld(TwoCities);
+                s.D.deleteBuilding(Home, 0, 5);
                 Assert.Equal(0, s.D.getTown().getGroundNb(0));
                 s.Frames(10);
                 Assert.True(s.D.endGame[0]);

@@ -171,10 +171,9 @@ namespace Diplomatie.Tests
         {
             Session.Play(s =>
             {
-                s.BlankWorld();
+                s.BlankWorld(new Point(8, 8));
                 Town T = s.D.getTown();
                 Map map = s.D.getMap();
-                s.D.setCity(new Point(8, 8), 0);
                 Assert.Equal(19, T.getGroundNb(0));
                 Assert.Equal(0, map.getCamp(new Point(10, 8)));
                 Assert.Equal(-1, map.getCamp(new Point(11, 8)));
@@ -199,10 +198,8 @@ namespace Diplomatie.Tests
             Session.Play(s =>
             {
                 s.Claim();
-                s.BlankWorld();
+                s.BlankWorld(new Point(4, 4), new Point(12, 12));
                 Town T = s.D.getTown();
-                s.D.setCity(new Point(4, 4), 0);
-                s.D.setCity(new Point(12, 12), 1);
                 // A food a case and ten a mill; an empire (AI 2) that no pad plays gets its mills and
                 // its other resources twice.
                 T.changeMill(0, true);
@@ -241,11 +238,8 @@ namespace Diplomatie.Tests
         {
             Session.Play(s =>
             {
-                s.BlankWorld();
+                s.BlankWorld(new Point(4, 4), new Point(12, 12), new Point(4, 12));
                 Town T = s.D.getTown();
-                s.D.setCity(new Point(4, 4), 0);
-                s.D.setCity(new Point(12, 12), 1);
-                s.D.setCity(new Point(4, 12), 2);
                 Assert.Equal(1, T.getTeamValue(0, 8));
                 Assert.Equal(-2, T.getTeamValue(0, 1));
                 T.setTeam(2, 0);
@@ -301,7 +295,7 @@ namespace Diplomatie.Tests
                 s.D.getTown().setTeam(2, 0);
                 s.D.update();
                 Assert.False(s.D.endGame[0]);
-                Point city = FindTower(s, 5);
+                Point city = s.Tower(5);
                 s.D.deleteBuilding(city, 5, 5);
                 Assert.Equal(0, s.D.getTown().getGroundNb(5));
                 s.D.update();
@@ -341,7 +335,7 @@ namespace Diplomatie.Tests
                 T.setGift(6, 0, 0, true);
                 T.setTrade(6, 0, 10);
                 // Camp 6 loses every case, then the tower on the last one, as Map.updateCamp does it.
-                Point tower = FindTower(s, 6);
+                Point tower = s.Tower(6);
                 for (int x = 0; x < s.G.mapSize.X; x++)
                     for (int y = 0; y < s.G.mapSize.Y; y++)
                         if (map.getCamp(new Point(x, y)) == 6)
@@ -354,14 +348,6 @@ namespace Diplomatie.Tests
             });
         }
 
-        static Point FindTower(Session s, int camp)
-        {
-            for (int x = 0; x < s.G.mapSize.X; x++)
-                for (int y = 0; y < s.G.mapSize.Y; y++)
-                    if (s.D.getMap().getDeco(new Point(x, y)) == 5 && s.D.getMap().getCamp(new Point(x, y)) == camp)
-                        return new Point(x, y);
-            throw new System.InvalidOperationException("camp " + camp + " has no tower");
-        }
 
         [Fact]
         public void NeighboursStopAtTheEdgesAndCasesFollowTheStaggeredRows()

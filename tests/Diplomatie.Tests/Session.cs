@@ -167,16 +167,28 @@ namespace Diplomatie.Tests
         }
 
         /// <summary>
-        /// Clears the world to land, the size given, with no camp; cities are then placed by the
-        /// game's own Data.setCity. The page and the players stay as they are.
+        /// Clears the world to land, 18 cases a side, with no camp, then places a city for camp 0, 1, ...
+        /// at each point given, through the game's own Data.setCity. The page and the players stay.
         /// </summary>
-        public void BlankWorld(int size = 18)
+        public void BlankWorld(params Point[] cities)
         {
-            G.mapSize = new Point(size, size);
+            G.mapSize = new Point(18, 18);
             D.reset();
-            for (int x = 0; x < size; x++)
-                for (int y = 0; y < size; y++)
+            for (int x = 0; x < 18; x++)
+                for (int y = 0; y < 18; y++)
                     D.getMap().setGround(new Point(x, y), 1);
+            for (int camp = 0; camp < cities.Length; camp++)
+                D.setCity(cities[camp], camp);
+        }
+
+        /// <summary>The case of a tower of the camp.</summary>
+        public Point Tower(int camp)
+        {
+            for (int x = 0; x < G.mapSize.X; x++)
+                for (int y = 0; y < G.mapSize.Y; y++)
+                    if (D.getMap().getDeco(new Point(x, y)) == 5 && D.getMap().getCamp(new Point(x, y)) == camp)
+                        return new Point(x, y);
+            throw new InvalidOperationException("camp " + camp + " has no tower");
         }
 
         /// <summary>From the start to the main menu: pad 0 claims the game on the welcome page.</summary>
