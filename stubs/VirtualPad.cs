@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 
 namespace Diplomatie
 {
@@ -38,6 +39,7 @@ namespace Diplomatie
 
         // SDL device index -> open joystick; SDL numbers its pads anew each time it starts.
         private static readonly Dictionary<int, IntPtr> pads = new Dictionary<int, IntPtr>();
+        private static readonly Dictionary<int, long> pressedAt = new Dictionary<int, long>();
         private static readonly EventFilter watch = OnEvent; // kept alive while SDL holds it
 
         [ModuleInitializer]
@@ -67,8 +69,21 @@ namespace Diplomatie
         {
             int type = Marshal.ReadInt32(sdlEvent);
             int button;
-            if ((type == SDL_KEYDOWN || type == SDL_KEYUP) && keys.TryGetValue(Marshal.ReadInt32(sdlEvent, 16), out button))
-                Press(0, button, type == SDL_KEYDOWN);
+            if (type == SDL_KEYDOWN && keys.TryGetValue(Marshal.ReadInt32(sdlEvent, 16), out button))
+            {
+                pressedAt[button] = Environment.TickCount64;
+                Press(0, button, true);
+            }
+            else if (type == SDL_KEYUP && keys.TryGetValue(Marshal.ReadInt32(sdlEvent, 16), out button))
+            {
+                // The game reads the pad once a frame: a tap shorter than that (xdotool key) is let
+                // go a little later, or the game would never see it.
+                long held = Environment.TickCount64 - pressedAt[button];
+                if (held >= 50)
+                    Press(0, button, false);
+                else
+                    Task.Delay((int)(50 - held)).ContinueWith(t => Press(0, button, false));
+            }
             return 1;
         }
     }
