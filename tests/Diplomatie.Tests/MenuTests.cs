@@ -29,12 +29,12 @@ namespace Diplomatie.Tests
         [Fact]
         public void APadClaimsTheGameAndTheSaveIsLoaded()
         {
-            string saves = Path.Combine(Path.GetTempPath(), "diplomatie-test-" + Guid.NewGuid());
-            Directory.CreateDirectory(Path.Combine(saves, "Little Kingdom"));
-            using (FileStream file = File.Create(Path.Combine(saves, "Little Kingdom", "Little Kingdom.sav")))
-                new XmlSerializer(typeof(SaveInfo)).Serialize(file, new SaveInfo { music = 2, campaign = 3, _XBOXScale = 1 });
             Session.Play(s =>
             {
+                string folder = Path.Combine(s.Saves, s.G.gameName);
+                Directory.CreateDirectory(folder);
+                using (FileStream file = File.Create(Path.Combine(folder, s.G.gameName + ".sav")))
+                    new XmlSerializer(typeof(SaveInfo)).Serialize(file, new SaveInfo { music = 2, campaign = 3, _XBOXScale = 1 });
                 s.Claim(1);
                 for (int i = 0; i < 4; i++)
                     Assert.Equal(1, s.M.getPage(i));
@@ -44,7 +44,7 @@ namespace Diplomatie.Tests
                 Assert.Equal(3, s.G.campaign);
                 Assert.Equal(1f, s.G.getXBOXScale());
                 Assert.Equal(MediaState.Playing, MediaPlayer.State);
-            }, pads: 2, saves: saves);
+            }, pads: 2);
         }
 
         [Fact]

@@ -303,7 +303,7 @@ namespace Diplomatie.Tests
                 Assert.True(s.G.pause);
                 Assert.Equal(2, s.G.campaign);
                 Assert.Contains(20, s.D.dialogue);
-                Assert.Contains("<campaign>2</campaign>", File.ReadAllText(Path.Combine(s.Saves, "Little Kingdom", "Little Kingdom.sav")));
+                Assert.Contains("<campaign>2</campaign>", File.ReadAllText(Path.Combine(s.Saves, s.G.gameName, s.G.gameName + ".sav")));
 
                 // Progress never goes back: winning an earlier world again keeps the later unlock.
                 s.G.campaign = 5;
