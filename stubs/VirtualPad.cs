@@ -52,12 +52,11 @@ namespace Diplomatie
             SDL_AddEventWatch(watch, IntPtr.Zero);
         }
 
-        // Attaches one more pad; the first is PlayerIndex.One. Returns its number.
-        internal static int Attach()
+        // Attaches one more pad; the first is PlayerIndex.One.
+        internal static void Attach()
         {
             int index = SDL_JoystickAttachVirtual(1, 6, 15, 0); // 1: SDL_JOYSTICK_TYPE_GAMECONTROLLER
             pads[index] = SDL_JoystickOpen(index);
-            return index;
         }
 
         internal static void Press(int pad, int button, bool down)
