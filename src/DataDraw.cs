@@ -359,6 +359,7 @@ namespace Diplomatie
         private void generateMiniMap(int size)
         {
             Point pos = new Point();
+            if (DS.IMiniMap != null) DS.IMiniMap.Dispose(); // the previous minimap is drawn no more
             DS.IMiniMap = new Texture2D(G.getGraphics(), size, size);
             Map map = D.getMap();
             // Colour data is laid out row by row: index = x + y * size, which is what SetData

@@ -262,8 +262,8 @@ namespace Diplomatie
         protected override void Draw(GameTime gameTime) // méthode graphique
         {
 
-            // A new SpriteBatch is created on every frame.
-            batch = new SpriteBatch(GraphicsDevice); // on rebuild un sprite batch
+            // The SpriteBatch is created on the first frame and used again for every frame.
+            if (batch == null) batch = new SpriteBatch(GraphicsDevice); // on construit le sprite batch
             DS.begin(batch); // on prépare l'affichage
             //cas PC
             if (!_XBOX) //on affiche une image de back taillé pour maximiser l'image

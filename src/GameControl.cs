@@ -278,9 +278,7 @@ namespace Diplomatie
         private void setOldState()
         {
             _MouseOld = _MouseNew;          // Etat de la souris  1 lap
-            // The keyboard is sampled again here instead of copying _KeyNew, so a key that changes
-            // between the two reads is never seen as a new press.
-            _KeyOld = Keyboard.GetState();    // Etat du clavier 1 lap
+            _KeyOld = _KeyNew;    // Etat du clavier 1 lap
             for (int i = 0; i < 4; i++)
             {
                 _PadOld[i] = _PadNew[i];       // Etat des manettes 1 lap
@@ -577,7 +575,7 @@ namespace Diplomatie
                     D.checkDialogue();
                 }
             }
-            else if (check("A", true, true) != 0 || check("B", true, true) != 0)
+            else if (check(player, "A", true, true) != 0 || check(player, "B", true, true) != 0)
             {
                 // Last player left: end the game and hand control back to the default device
                 // (mouse on Windows). On Xbox, for gameKind 3, the pad that was moved into slot 0
@@ -612,9 +610,9 @@ namespace Diplomatie
         // Controle des touches sur les boutons de la souris
         private void checkGameButton(int player)
         {
-            // Number keys open build/trade/offering pages, but only for mouse/keyboard (Windows).
-            // Keys are not tied to a slot, so every slot's call reacts to them.
-            if (!G._XBOX)
+            // Number keys open build/trade/offering pages, but only for mouse/keyboard (Windows),
+            // so only the slot that holds the keyboard (code 1) reacts to them.
+            if (!G._XBOX && _Control[player] == 1)
             {
                 if (checkKey("1", true, true))
                 {
@@ -675,17 +673,17 @@ namespace Diplomatie
             setScreenParam(player);// position de l'ecran si la souris est sur les bord
             // Mouvement de l'ecran;
             Point dec = new Point();//position de deplacement
-            if (!G._XBOX)
+            if (!G._XBOX && _Control[player] == 1)
             {
                 if (checkKey("Left", true, false)) dec.X = -1;
                 if (checkKey("Right", true, false)) dec.X = 1;
                 if (checkKey("Up", true, false)) dec.Y = -1;
                 if (checkKey("Down", true, false)) dec.Y = 1;
-                // The arrow keys always move slot 0's view, but this uses the dec passed in, so it
-                // runs per slot and moves the view of whichever slot is asking.
+                // The arrow keys move the view of the keyboard's slot only, so dec starts again
+                // from zero for the pad's right stick below.
                 setScreenParam(player, dec);
+                dec = new Point();
             }
-            // dec keeps its keyboard values; a right-stick direction overrides only its own axis.
             if (checkPad(player, "Left2", true, false)) dec.X = -1;
             if (checkPad(player, "Right2", true, false)) dec.X = 1;
             if (checkPad(player, "Up2", true, false)) dec.Y = -1;

@@ -242,18 +242,24 @@ namespace Diplomatie
                 }
             }
 
-            // Two rings inward from the water border get coastline noise. The loop bound uses
-            // mapSize.X for both axes, so non-square maps index past Y.
+            // Two rings inward from the water border get coastline noise. y runs along the
+            // longer side; each pair of sides stops at its own length.
             for (int j = 1; j < 3; j++)
             {
                 for (int i = 1; i < 3; i++)
                 {
-                    for (int y = j; y < G.mapSize.X - 1; y++)
+                    for (int y = j; y < Math.Max(G.mapSize.X, G.mapSize.Y) - 1; y++)
                     {
-                        addProba(new Point(i, y), 0, -1);
-                        addProba(new Point(G.mapSize.X - i - 1, y), 0, -1);
-                        addProba(new Point(y, i), 0, -1);
-                        addProba(new Point(y, G.mapSize.Y - i - 1), 0, -1);
+                        if (y < G.mapSize.Y - 1)
+                        {
+                            addProba(new Point(i, y), 0, -1);
+                            addProba(new Point(G.mapSize.X - i - 1, y), 0, -1);
+                        }
+                        if (y < G.mapSize.X - 1)
+                        {
+                            addProba(new Point(y, i), 0, -1);
+                            addProba(new Point(y, G.mapSize.Y - i - 1), 0, -1);
+                        }
                     }
                 }
             }

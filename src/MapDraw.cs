@@ -93,7 +93,7 @@ namespace Diplomatie
                 DS.setIconRectangle(deco % 8, deco / 8);
                 DS.draw(DS.IIcon, screenPos2, Color.White, G.masterScale*0.75f);
             }
-            else
+            else if (deco >= 5)
             {
                 // Building values start at 5 and index a 3 by 4 sheet. They are drawn one tile
                 // higher and at half the icon scale.

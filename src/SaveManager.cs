@@ -101,16 +101,16 @@ namespace Diplomatie
                 {
                     try
                     {
-                        // If deserializing fails the stream is never closed, since Close follows
-                        // loadData in the try.
-                        FileStream writeStream = System.IO.File.Open(filename, FileMode.Open, FileAccess.Read);
+                        // The stream is closed even when deserializing fails.
+                        using (FileStream writeStream = System.IO.File.Open(filename, FileMode.Open, FileAccess.Read))
+                        {
                         XmlSerializer s = new XmlSerializer(typeof(SaveInfo));
                         // DTD processing is prohibited when reading the save XML.
                         SI = (SaveInfo)s.Deserialize(XmlReader.Create(writeStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit }));
                         // Game settings change only after the whole file is deserialized; a broken
                         // file leaves them untouched.
                         loadData();
-                        writeStream.Close();
+                        }
                     }
                     catch {  }
                 }
@@ -120,10 +120,11 @@ namespace Diplomatie
                 string tmp = G.gameName;
                 if (device != null && device.IsConnected)
                 {
+                    StorageContainer container = null;
                     try { 
-                    StorageContainer container = OpenContainer(device, G.gameName);
+                    container = OpenContainer(device, G.gameName);
                     // FileMode.Open throws when no save exists, which ends in the "no saves"
-                    // catch.
+                    // catch; the container is disposed in any case, so that a save can open it.
                     Stream theFile = container.OpenFile(tmp + ".sav", FileMode.Open);
                         try
                         {
@@ -140,9 +141,13 @@ namespace Diplomatie
                             if (null != theFile)
                                 theFile.Dispose();
                         }
-                        container.Dispose();
                     }
                     catch { Console.Write("no saves\n"); }
+                    finally
+                    {
+                        if (null != container)
+                            container.Dispose();
+                    }
                 }
             }
         }

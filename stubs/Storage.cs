@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.Xna.Framework.Storage, the Xbox 360 storage: a small working replacement.
 // There is one device, always connected and chosen at once; a container is a real folder named after
 // it under the user's local data folder (~/.local/share, or $XDG_DATA_HOME), made when missing.
+// As on the console, one container is open at a time: the next opens once it is disposed.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -10,6 +11,7 @@ namespace Microsoft.Xna.Framework.Storage
     public sealed class StorageDevice
     {
         private static readonly StorageDevice device = new StorageDevice();
+        internal static bool containerOpen;
 
         public bool IsConnected { get { return true; } }
 
@@ -25,6 +27,9 @@ namespace Microsoft.Xna.Framework.Storage
 
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
+            if (containerOpen)
+                throw new InvalidOperationException("a container is already open");
+            containerOpen = true;
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), displayName);
             Directory.CreateDirectory(folder);
             return Complete(new StorageContainer(folder), callback, state);
@@ -60,6 +65,9 @@ namespace Microsoft.Xna.Framework.Storage
             return File.Open(Path.Combine(folder, file), mode);
         }
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            StorageDevice.containerOpen = false;
+        }
     }
 }

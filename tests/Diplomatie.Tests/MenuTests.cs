@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -18,6 +19,11 @@ namespace Diplomatie.Tests
             {
                 s.Frames(190);
                 Assert.True(s.G.secondes >= 3);
+                // Each frame draws with the same sprite batch.
+                FieldInfo batch = typeof(Game1).GetField("batch", BindingFlags.NonPublic | BindingFlags.Instance);
+                object first = batch.GetValue(s.G);
+                s.Frames(1);
+                Assert.Same(first, batch.GetValue(s.G));
                 for (int i = 0; i < 4; i++)
                 {
                     Assert.Equal(0, s.M.getPage(i));

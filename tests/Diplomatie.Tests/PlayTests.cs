@@ -1,4 +1,7 @@
+using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace Diplomatie.Tests
@@ -38,6 +41,25 @@ namespace Diplomatie.Tests
                 int x = s.D.getWindowManager().getPos(0).X;
                 s.Frames(5);
                 Assert.Equal(x + 20, s.D.getWindowManager().getPos(0).X);
+
+                // Cases with no deco draw nothing of the building sheet.
+                s.BlankWorld();
+                GraphicsDevice device = s.G.GraphicsDevice;
+                Color sheet = new Color(250, 5, 250);
+                s.DS.IBuilding = new Texture2D(device, 3, 4);
+                s.DS.IBuilding.SetData(Enumerable.Repeat(sheet, 12).ToArray());
+                object draw = typeof(Game1).GetField("DDraw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.G);
+                MapDraw map = (MapDraw)typeof(DataDraw).GetField("map", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(draw);
+                RenderTarget2D target = new RenderTarget2D(device, 800, 600);
+                device.SetRenderTarget(target);
+                SpriteBatch batch = new SpriteBatch(device);
+                s.DS.begin(batch);
+                map.highDraw(0);
+                s.DS.end(batch);
+                device.SetRenderTarget(null);
+                Color[] drawn = new Color[800 * 600];
+                target.GetData(drawn);
+                Assert.DoesNotContain(sheet, drawn);
             });
         }
 

@@ -38,6 +38,12 @@ namespace Diplomatie.Tests
                 Assert.Contains(Color.LightGreen, preview);
                 Assert.Contains(Color.DimGray, preview);
                 Assert.Equal(5, Enumerable.Range(0, 5).Count(camp => s.D.getTown().getGroundNb(camp) > 0));
+                // The island's coast follows each side of a world wider than it is high.
+                s.G.mapSize = new Point(24, 18);
+                s.D.reset();
+                s.G.worldType = 7;
+                s.D.getGenerator().generate();
+                Assert.Equal(0, s.D.getMap().getGround(new Point(23, 17)));
             });
         }
 
@@ -90,6 +96,13 @@ namespace Diplomatie.Tests
                 Assert.Equal(new Point(safe.X, safe.Y), new Point(first.X, first.Y));
                 Assert.InRange(safe.X + safe.Width - (last.X + last.Width), 0, 1);
                 Assert.InRange(safe.Y + safe.Height - (last.Y + last.Height), 0, 1);
+                // On its end page a player leaves with its own A, not with another player's.
+                s.M.setPage(1, 14);
+                s.Press(VirtualPad.A, 0);
+                Assert.True(s.G.isPlaying(1));
+                s.Press(VirtualPad.A, 1);
+                Assert.False(s.G.isPlaying(1));
+                Assert.Equal(1, s.G.getPlayerNb());
             }, pads: 2);
         }
 
