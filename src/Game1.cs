@@ -435,7 +435,7 @@ namespace Diplomatie
         }
         internal Point getScreenSize() //renvoie la taille de l'écran en pixel
         {
-            return new Point((int)_ScreenSize.Width, (int)_ScreenSize.Height);
+            return new Point(_ScreenSize.Width, _ScreenSize.Height);
         }
         internal GameControl getGameControl()
         {

@@ -140,11 +140,11 @@ namespace Diplomatie
                         D.createBuilding(camp, currentPoint, camp, 6);
                 }
                 // Building codes 3 and 4 are left alone by every later step.
-                if(D.getMap().getDeco(currentPoint)!=(short)3 && D.getMap().getDeco(currentPoint) != (short)4)
+                if(D.getMap().getDeco(currentPoint)!=3 && D.getMap().getDeco(currentPoint) != 4)
                 {
                     // Reread after the first pass because a bridge may have just been built.
                     build = D.getMap().getDeco(currentPoint);
-                    if (D.getMap().isOnlyPower(currentPoint) && D.getMap().getDeco(currentPoint) != (short)2)
+                    if (D.getMap().isOnlyPower(currentPoint) && D.getMap().getDeco(currentPoint) != 2)
                     {
                         //bridges
                         if (D.getMap().nearRessource(currentPoint, 4) && (build == 0 || build == 10 || build == 6 || build == 9))
@@ -154,7 +154,7 @@ namespace Diplomatie
                         else if (D.getMap().nearRessource(currentPoint, 2)  && (build == 0 || build == 10))
                             D.createBuilding(camp, currentPoint, camp, 6);
                     }
-                    if ((D.getMap().isOnlyPower(currentPoint) && D.getMap().getDeco(currentPoint) != (short)2))
+                    if ((D.getMap().isOnlyPower(currentPoint) && D.getMap().getDeco(currentPoint) != 2))
                     {
                         //buildings
                         if (build == 0 && D.getTown().getRessource(camp, 2) > D.getCost(camp,11).X*3/2 && D.getTown().getEmbassyNb(camp)<15) // if don't have a embassy
@@ -174,21 +174,21 @@ namespace Diplomatie
                         }
                     }
                     //destruction
-                    if (!D.getMap().isOnlyPower(currentPoint) && build >= (short)4)
+                    if (!D.getMap().isOnlyPower(currentPoint) && build >= 4)
                     {
                         build = D.getMap().getDeco(currentPoint);
-                        if ((build == (short)6 || build == (short)9 || build == (short)12 || build == (short)7 || build == (short)10 || build == (short)13))
+                        if ((build == 6 || build == 9 || build == 12 || build == 7 || build == 10 || build == 13))
                         {
                             D.deleteBuilding(currentPoint, camp, build);
                         }
                     }
                     // Markets and embassies above 15 are torn down, matching the 15 cap used when
                     // building them.
-                    if (build == (short)7 && D.getTown().getMarketNb(camp) > 15)
+                    if (build == 7 && D.getTown().getMarketNb(camp) > 15)
                     {
                         D.deleteBuilding(currentPoint, camp, build);
                     }
-                    if (build == (short)10 && D.getTown().getEmbassyNb(camp) > 15)
+                    if (build == 10 && D.getTown().getEmbassyNb(camp) > 15)
                     {
                         D.deleteBuilding(currentPoint, camp, build);
                     }
@@ -198,10 +198,10 @@ namespace Diplomatie
                         build = D.getMap().getDeco(currentPoint);
                         // A tower is removed once the camp's influence on the tile passes the
                         // threshold for its level, higher levels needing more.
-                        if ((build == (short)5 && D.getMap().getInfluence(currentPoint, camp) > 12) ||
-                            (build == (short)8 && D.getMap().getInfluence(currentPoint, camp) > 36) ||
-                            (build == (short)11 && D.getMap().getInfluence(currentPoint, camp) > 250) ||
-                            (build == (short)14 && D.getMap().getInfluence(currentPoint, camp) > 1000))
+                        if ((build == 5 && D.getMap().getInfluence(currentPoint, camp) > 12) ||
+                            (build == 8 && D.getMap().getInfluence(currentPoint, camp) > 36) ||
+                            (build == 11 && D.getMap().getInfluence(currentPoint, camp) > 250) ||
+                            (build == 14 && D.getMap().getInfluence(currentPoint, camp) > 1000))
                         {
                             D.deleteBuilding(currentPoint, camp, build);
                         }
@@ -210,7 +210,7 @@ namespace Diplomatie
                     build = D.getMap().getDeco(currentPoint);
                     // Border tiles get a tower; existing towers 5, 8 and 11 are tried for an
                     // upgrade.
-                    if ((D.getMap().onBorder(currentPoint) && (build == 0 || build > 4)) || build == (short)5 || build == (short)8 || build == (short)11)
+                    if ((D.getMap().onBorder(currentPoint) && (build == 0 || build > 4)) || build == 5 || build == 8 || build == 11)
                     {
                         bool b = false;
                         // The highest tower level is tried first; each lower level is only tried
@@ -225,7 +225,7 @@ namespace Diplomatie
                             b = D.createBuilding(camp, currentPoint, camp, 5);
                     }
                     // Empty ground next to a resource or on the border is claimed for the camp.
-                    if (D.getMap().getGround(currentPoint) == (short)0)
+                    if (D.getMap().getGround(currentPoint) == 0)
                     {
                         if (D.getMap().nearRessource(currentPoint, 2) || D.getMap().nearRessource(currentPoint, 3)|| D.getMap().nearRessource(currentPoint, 4) || D.getMap().onBorder(currentPoint))
                             D.changeGround(camp, currentPoint, camp);

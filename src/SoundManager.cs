@@ -118,11 +118,11 @@ namespace Diplomatie
         }
         internal int getMusicVolume()
         {
-            return (int)this.musicVolume;
+            return this.musicVolume;
         }
         internal int getSoundVolume()
         {
-            return (int)this.soundVolume;
+            return this.soundVolume;
         }
         internal void changeMusicVolume()
         {
