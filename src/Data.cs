@@ -396,8 +396,7 @@ namespace Diplomatie
         private bool addCity(int camp)
         {
             int nbPass=0;
-            Point pos = new Point();
-             pos= new Point(R.Next(G.mapSize.X-6)+3, R.Next(G.mapSize.Y-6)+3);
+            Point pos = new Point(R.Next(G.mapSize.X-6)+3, R.Next(G.mapSize.Y-6)+3);
 
             while ((!map.isOwnerFreeArea(pos, 2)
                 
@@ -613,17 +612,12 @@ namespace Diplomatie
 
         public void deleteBuilding(Point pos, int camp, int type)
         {
-            int ground = map.getGround(pos);
-
             map.setDeco(pos, 0);
             changeBuilding(pos, camp, type, false);
         }
 
         public void changeBuilding(Point pos, int camp, int type, bool add)
         {
-            int ground = map.getGround(pos);
-            int deco = map.getDeco(pos);
-
             // Additions only count when the case belongs to camp. Removals always apply.
             if (!(add && map.getCamp(pos)!=camp))
             {
@@ -1043,7 +1037,7 @@ namespace Diplomatie
 
 
                     Point cost = getCost(player, val);
-                    if (isConstructionOk(player, new Point(pos.X, pos.Y), val))
+                    if (isConstructionOk(player, pos, val))
                     {
                         if (getTown().getRessource(player, cost.Y) >= cost.X)
                             return 1;

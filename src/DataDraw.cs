@@ -80,7 +80,6 @@ namespace Diplomatie
         private void drawTempBuilding(int player)
         {
             Vector2 size = G.getCaseSize();
-            Point cost = D.getCost(player, D.caseSelect[player].Y);
             // X == -2 marks a building choice in caseSelect; the preview only shows while the
             // mouse is between x = 100 and 700, the map area.
             if ((D.caseSelect[player].X == -2 && G.getGameControl().getMousePos(player).X > 100) && G.getGameControl().getMousePos(player).X < 700)
@@ -322,7 +321,6 @@ namespace Diplomatie
                         int camp2 = D.getMap().getCamp(squarePosition);
                         if (camp == 5)
                         {
-                            squarePosition = new Point(x, y);
                             Vector2 pos = new Vector2(startPos.X + (x - 0.5f) * realSize, startPos.Y + (y - 0.5f) * realSize);
                             DS.draw(DS.IPixel, pos, Color.Black, scale * 2f);
                             pos = new Vector2(startPos.X + x * realSize, startPos.Y + y * realSize);
@@ -361,7 +359,6 @@ namespace Diplomatie
             Point pos = new Point();
             if (DS.IMiniMap != null) DS.IMiniMap.Dispose(); // the previous minimap is drawn no more
             DS.IMiniMap = new Texture2D(G.getGraphics(), size, size);
-            Map map = D.getMap();
             // Colour data is laid out row by row: index = x + y * size, which is what SetData
             // expects.
             Color[] color = new Color[size * size];
@@ -575,8 +572,6 @@ namespace Diplomatie
         private void drawInterface(int player)
         {
             // Interface de fond
-            Color color = DS.getCampColor(player);
-
             DS.setRectangle(DS.IInter);
             DS.draw(DS.IInter, new Vector2(700, 0), Color.White, 1f);
             DS.draw(DS.IInter, new Vector2(0, 0), Color.White, 1f);
@@ -663,7 +658,7 @@ namespace Diplomatie
             drawDiplomaticSelection(player);
 
             // Roi principal
-            color = DS.getCampColor(player);
+            Color color = DS.getCampColor(player);
 
             DS.setRectangle(DS.IKingdom);
             DS.draw(DS.IKingdom, new Vector2(718, 35), color, 0.7f);
@@ -922,7 +917,6 @@ namespace Diplomatie
             }
             for (int j = 0; j < 3; j++)
             {
-                Color col = Color.Gray;
                 DS.setIconRectangle(j + 1, 0);
                 DS.draw(DS.IIcon, new Vector2(715, 222 + j * decal + 5), Color.White, 0.75f);
 
@@ -1332,8 +1326,6 @@ namespace Diplomatie
 
         private void drawMenuHelp()
         {
-            Menu m = G.getMenu();
-            
         }
 
         /// <summary>

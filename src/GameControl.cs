@@ -76,7 +76,6 @@ namespace Diplomatie
             setNewState();
             for (int i = 0; i < 4; i++)
             {
-                int c = _Control[i];
                 // A slot with code 0 gets no cursor or game input, but it can still reach the
                 // welcome branch below.
                 if(isPlaying(i))
@@ -107,7 +106,6 @@ namespace Diplomatie
         // Controle dans le menu multi
         private void checkMultiPress(int player)
         {
-            int nb_joueur = D.getPlayerNb();
             // getController returns the device code a press would claim, or 0 when nothing was
             // pressed.
             int c = getController(player);
@@ -120,7 +118,6 @@ namespace Diplomatie
         private void checkWelcomePress(int player)
         {
             Menu menu = G.getMenu();
-            int pagePlayer = menu.getPage(player);
             if (menu.getPage(player) == 0)
             {
                 if (getController(player) != 0)
@@ -190,10 +187,10 @@ namespace Diplomatie
             int control = _Control[player];
             // Example: with scale 1.5, a raw mouse at (1200, 900) maps to (800, 600).
             if (control == 1) return new Point((int)(_MouseNew.X/G.getScale()), (int)(_MouseNew.Y/G.getScale()));
-            else if (control == 10) return new Point(_CursorPos[0].X, _CursorPos[0].Y);
-            else if (control == 11) return new Point(_CursorPos[1].X, _CursorPos[1].Y);
-            else if (control == 12) return new Point(_CursorPos[2].X, _CursorPos[2].Y);
-            else if (control == 13) return new Point(_CursorPos[3].X, _CursorPos[3].Y);
+            else if (control == 10) return _CursorPos[0];
+            else if (control == 11) return _CursorPos[1];
+            else if (control == 12) return _CursorPos[2];
+            else if (control == 13) return _CursorPos[3];
             else return new Point(400, 300);
         }
         // deplacement du pointeur
@@ -698,7 +695,6 @@ namespace Diplomatie
         // Check click dans le jeu (en dehors de l'interface)
         private void checkInGameClick(int player)
         {
-            Point p_start = D.getWindowManager().getStart(player);
             Point c = D.getCursorCase(player);
             if (check(player, "A", true, true) != 0)// Touche de construction
             {
@@ -937,7 +933,6 @@ namespace Diplomatie
         internal void checkMenuPress(int player)
         {
             Menu menu = G.getMenu();
-            int pagePlayer = menu.getPage(player);
             // Front menus use setPage without a slot, so one player's choice changes the page for
             // everyone.
             if (menu.getPage(player) == 1)// Menu

@@ -125,8 +125,6 @@ namespace Diplomatie
             {
                 for (int y = 0; y < G.mapSize.Y; y++)
                 {
-                    Point pos = new Point(x, y);
-
                     if (ground[x, y] == 4) deco[x, y] = 0;
                 }
             }
@@ -272,7 +270,7 @@ namespace Diplomatie
             for (int i = 0; i < D.dirNb; i++)
             {
                 // No -1 check here. Callers must pass tiles whose every neighbour is on the map.
-                Point dest = map.getVoisin(new Point(pos.X, pos.Y), i);
+                Point dest = map.getVoisin(pos, i);
 
                 if (_ground != -1 && ground[dest.X, dest.Y] == _ground)
                     num++;

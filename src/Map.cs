@@ -477,8 +477,6 @@ namespace Diplomatie
         /// <returns></returns>
         private Point getNewOwner(Point pos, int owner)
         {
-            // camp and owner hold the same value when called from updateCamp.
-            int camp = this.camp[pos.X, pos.Y];
             Point rtn = new Point();
             int tmp = 0;
             for (int i = 0; i < 16; i++)

@@ -65,7 +65,7 @@ namespace Diplomatie
 
                 for (int i = 0; i < D.dirNb; i++)
                 {
-                    Point v = new Point(map.getVoisin(pos, i).X, map.getVoisin(pos, i).Y);
+                    Point v = map.getVoisin(pos, i);
                     // An X of -1 marks a neighbour outside the map, which gets no border.
                     if (v.X != -1)
                     {

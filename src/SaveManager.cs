@@ -51,8 +51,7 @@ namespace Diplomatie
             // GetDirectoryName, giving a plain local path.
             path = Assembly.GetExecutingAssembly().GetName().CodeBase;
             path = Path.GetDirectoryName(path);
-            int end = path.Length;
-            path = path.Substring(6, end - 6);
+            path = path.Substring(6);
         }
 
         /// <summary>
@@ -117,7 +116,6 @@ namespace Diplomatie
             }
             else //pour XBOX
             {
-                string tmp = G.gameName;
                 if (device != null && device.IsConnected)
                 {
                     StorageContainer container = null;
@@ -125,7 +123,7 @@ namespace Diplomatie
                     container = OpenContainer(device, G.gameName);
                     // FileMode.Open throws when no save exists, which ends in the "no saves"
                     // catch; the container is disposed in any case, so that a save can open it.
-                    Stream theFile = container.OpenFile(tmp + ".sav", FileMode.Open);
+                    Stream theFile = container.OpenFile(G.gameName + ".sav", FileMode.Open);
                         try
                         {
                             XmlSerializer serializer = new XmlSerializer(typeof(SaveInfo));
@@ -175,12 +173,11 @@ namespace Diplomatie
             else //pour xbox
                 try
                 {
-                    string tmp = G.gameName;
                     if (device != null && device.IsConnected)
                     {
                         StorageContainer container = OpenContainer(device, G.gameName);
                         // FileMode.Create replaces the previous console save.
-                        Stream theFile = container.OpenFile(tmp + ".sav", FileMode.Create);
+                        Stream theFile = container.OpenFile(G.gameName + ".sav", FileMode.Create);
                         try
                         {
                             XmlSerializer serializer = new XmlSerializer(typeof(SaveInfo));

@@ -246,7 +246,7 @@ namespace Diplomatie
                 for (int i = 0; i < 8; i++)
                 {
                     if (gift[num % 8, i, type - 1])
-                        materiel -= this.getEmbassyCapacity(num); ;
+                        materiel -= this.getEmbassyCapacity(num);
                 }
                 int campNb = townNb;
                 if(campNb>8)
@@ -254,7 +254,7 @@ namespace Diplomatie
                 for (int i = 0; i < campNb; i++)
                 {
                     if (gift[i, num % 8, type - 1])
-                        materiel += this.getEmbassyCapacity(i); ;
+                        materiel += this.getEmbassyCapacity(i);
                 }
             }
             return materiel;
@@ -445,10 +445,9 @@ namespace Diplomatie
         {
             camp %= 8;
             camp2 %= 8;
-            int nb = 0;
             // Base is +1 same team or same camp, -2 rival teams, 0 when either has no team; each
             // gift either way adds 1.
-            nb = D.getTown().getTeamValue(camp, camp2);
+            int nb = getTeamValue(camp, camp2);
 
             for (int i = 0; i < 3; i++)
             {
