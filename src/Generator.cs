@@ -125,7 +125,7 @@ namespace Diplomatie
             {
                 for (int y = 0; y < G.mapSize.Y; y++)
                 {
-                    if (ground[x, y] == 4) deco[x, y] = 0;
+                    if (ground[x, y] == Data.stoneGround) deco[x, y] = 0;
                 }
             }
         }

@@ -564,7 +564,7 @@ namespace Diplomatie
         internal bool nearRessource(Point pos, int val)
         {
             bool tmp = false;
-            for(int i = 0; i < 6; i++) //pour les 6 directions
+            for(int i = 0; i < D.dirNb; i++) //pour les 6 directions
             {
                 Point v = getVoisin(pos, i); //on chope la case voisine
                 if (v.X != -1) //on vérifie que c'est une case existante

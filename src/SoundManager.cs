@@ -38,12 +38,12 @@ namespace Diplomatie
         internal void chooseMusic()
         {
             //we chose one of the music
-            int num = D.getRandom().Next(3);
+            int num = D.getRandom().Next(musicNb);
             // The new song always differs from the last one; this needs at least two songs or the
             // loop never ends.
             while (this.songNum == num)
             {
-                num = D.getRandom().Next(3);
+                num = D.getRandom().Next(musicNb);
             }
 
             this.songNum = num;
