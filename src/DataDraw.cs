@@ -158,15 +158,15 @@ namespace Diplomatie
             {
                 playerNb = 8;
             }
-            for (int num1 = 0; num1 < playerNb; num1++)
+            for (int camp = 0; camp < playerNb; camp++)
             {
-                pos = new Vector2(150 + num1 * 85, 50);
+                pos = new Vector2(150 + camp * 85, 50);
 
                 // AI portraits are spaced every 3 frames on a 9-frame strip; a human player shows
                 // the frame for the current campaign.
-                int sprite = D.getTown().getAI(num1) * 3;
+                int sprite = D.getTown().getAI(camp) * 3;
                 DS.setRectangle(DS.ICharac, sprite, 0, 9, 1);
-                if (G.isPlaying(num1))
+                if (G.isPlaying(camp))
                 {
                     DS.setRectangle(DS.ICharac, G.campaign, 0, 9, 1);
                 }
@@ -174,11 +174,11 @@ namespace Diplomatie
 
                 // Couleur
                 DS.setRectangle(DS.IPixel);
-                DS.draw(DS.IPixel, new Vector2(pos.X, pos.Y + 125), DS.getCampColor(num1), 2f);
+                DS.draw(DS.IPixel, new Vector2(pos.X, pos.Y + 125), DS.getCampColor(camp), 2f);
 
                 // Relation
-                int num4 = D.getTown().getRelation(player, num1);
-                if (num4 > 0)
+                int relation = D.getTown().getRelation(player, camp);
+                if (relation > 0)
                 {
                     DS.setIconRectangle(5, 2);
                 }
@@ -188,24 +188,24 @@ namespace Diplomatie
                 }
                 // Nobody has a relation with themselves, so the player's own column gets no
                 // relation icon.
-                if (num1 != player)
+                if (camp != player)
                 {
                     DS.draw(DS.IIcon, new Vector2(pos.X , pos.Y + 125));
                 }
             }
 
             // Interface
-            for (int num1 = 0; num1 < 4; num1++)
+            for (int type = 0; type < 4; type++)
             {
-                pos = new Vector2(25, 200 + num1 * 80);
-                str = D.getTexte().getTexte(107 + num1);
+                pos = new Vector2(25, 200 + type * 80);
+                str = D.getTexte().getTexte(107 + type);
                 // Each of the four statistic rows has its own label offset so the label lines up
                 // with the rows of figures under it.
-                if (num1 == 0 || num1 == 3)
+                if (type == 0 || type == 3)
                 {
                     DS.draw(str, new Vector2(10, pos.Y + 50), Color.Black, 0.6f);
                 }
-                else if (num1 == 1)
+                else if (type == 1)
                 {
                     DS.draw(str, new Vector2(10, pos.Y + 85), Color.Black, 0.6f);
                 }
@@ -214,41 +214,41 @@ namespace Diplomatie
                     DS.draw(str, new Vector2(10, pos.Y + 60), Color.Black, 0.6f);
                 }
 
-                for (int num2 = 0; num2 < 4; num2++)
+                for (int ress = 0; ress < 4; ress++)
                 {
-                    Vector2 pos2 = new Vector2(pos.X + 50, pos.Y + 35 + num2 * 25);
+                    Vector2 pos2 = new Vector2(pos.X + 50, pos.Y + 35 + ress * 25);
 
-                    if (num1 == 0)
+                    if (type == 0)
                     {
-                        DS.setIconRectangle(1 + num2, 0);
+                        DS.setIconRectangle(1 + ress, 0);
                         DS.draw(DS.IIcon, new Vector2(pos2.X + 35, pos2.Y), Color.White, 0.75f);
-                        drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y), num1, num2);
+                        drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y), type, ress);
                     }
-                    else if (num1 == 3)
+                    else if (type == 3)
                     {
-                        DS.setRectangle(DS.IBuilding, 0, num2, 3, 4);
+                        DS.setRectangle(DS.IBuilding, 0, ress, 3, 4);
                         DS.draw(DS.IBuilding, new Vector2(pos2.X + 25, pos2.Y), Color.White, 0.25f);
-                        drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y), num1, num2);
+                        drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y), type, ress);
                     }
-                    else if (num1 == 1)
+                    else if (type == 1)
                     {
                         // The second and third groups use only sub-rows 1 and 2, so their
-                        // statistic index is num2 - 1, which gives 0 and 1.
-                        if (num2 > 0 && num2 < 3)
+                        // statistic index is ress - 1, which gives 0 and 1.
+                        if (ress > 0 && ress < 3)
                         {
-                            DS.setIconRectangle(num2 - 1, 3);
+                            DS.setIconRectangle(ress - 1, 3);
                             DS.draw(DS.IIcon, new Vector2(pos2.X + 25, pos2.Y), Color.White, 1f);
-                            drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y), num1, num2 - 1);
+                            drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y), type, ress - 1);
                         }
                     }
-                    else if (num1 == 2)
+                    else if (type == 2)
                     {
-                        if (num2 > 0 && num2 < 3)
+                        if (ress > 0 && ress < 3)
                         {
-                            DS.setIconRectangle(num2 - 1, 3);
+                            DS.setIconRectangle(ress - 1, 3);
                             // The third group is moved up 25 px to close the empty first sub-row.
                             DS.draw(DS.IIcon, new Vector2(pos2.X + 25, pos2.Y - 25), Color.White, 1f);
-                            drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y - 25), num1, num2 - 1);
+                            drawEndStatistic(new Vector2(pos2.X + 75, pos2.Y - 25), type, ress - 1);
                         }
                     }
                 }
@@ -260,13 +260,13 @@ namespace Diplomatie
         /// </summary>
         private void drawEndStatistic(Vector2 pos, int type, int ress)
         {
-            int num = D.getPlayerNb();
-            if (num > 8)
-                num = 8;
-            for (int num2 = 0; num2 < num; num2++)
+            int playerNb = D.getPlayerNb();
+            if (playerNb > 8)
+                playerNb = 8;
+            for (int camp = 0; camp < playerNb; camp++)
             {
-                Vector2 pos2 = new Vector2(pos.X + num2 * 85, pos.Y + 5);
-                int value = D.getTexte().getValue(num2, type, ress);
+                Vector2 pos2 = new Vector2(pos.X + camp * 85, pos.Y + 5);
+                int value = D.getTexte().getValue(camp, type, ress);
                 string txt = "" + value;
                 float scale = 0.5f;
 
@@ -317,14 +317,14 @@ namespace Diplomatie
                     for (int y = 0; y < G.mapSize.Y; y++)
                     {
                         Point squarePosition = new Point(x, y);
-                        int camp = D.getMap().getDeco(squarePosition);
-                        int camp2 = D.getMap().getCamp(squarePosition);
-                        if (camp == 5)
+                        int deco = D.getMap().getDeco(squarePosition);
+                        int camp = D.getMap().getCamp(squarePosition);
+                        if (deco == 5)
                         {
                             Vector2 pos = new Vector2(startPos.X + (x - 0.5f) * realSize, startPos.Y + (y - 0.5f) * realSize);
                             DS.draw(DS.IPixel, pos, Color.Black, scale * 2f);
                             pos = new Vector2(startPos.X + x * realSize, startPos.Y + y * realSize);
-                            Color color = DS.getCampColor(camp2);
+                            Color color = DS.getCampColor(camp);
                             DS.draw(DS.IPixel, pos, color, scale);
                         }
                     }
@@ -605,28 +605,28 @@ namespace Diplomatie
                 DS.setIconRectangle(j + 1, 0);
                 Vector2 resPos = new Vector2(10, 125 + j * 35);
                 DS.draw(DS.IIcon, resPos, Color.White, 0.8f);
-                int num = D.getTown().getRessource(player, j);
-                DS.draw("" + num, new Vector2(resPos.X + 30, resPos.Y), Color.White, 0.5f);
-                int num2 = D.getTown().getGathered(player, j);
-                if (num2 >= 0)
+                int stock = D.getTown().getRessource(player, j);
+                DS.draw("" + stock, new Vector2(resPos.X + 30, resPos.Y), Color.White, 0.5f);
+                int gain = D.getTown().getGathered(player, j);
+                if (gain >= 0)
                 {
-                    DS.draw("+" + num2, new Vector2(resPos.X + 30, resPos.Y + 15), Color.White, 0.35f);
+                    DS.draw("+" + gain, new Vector2(resPos.X + 30, resPos.Y + 15), Color.White, 0.35f);
                     // Drawing also starts tutorials: food income of 50 or more starts dialogue 9,
                     // and 20 or more of resource 1 starts dialogue 15. The check against the
                     // current dialogue stops them being set again every frame.
-                    if (j == 0 && num2 >= 50)
+                    if (j == 0 && gain >= 50)
                     {
                         if (D.dialogue[0] != 9)
                             D.getTexte().setDialogue(9);
                     }
-                    if (j == 1 && num2 >= 20)
+                    if (j == 1 && gain >= 20)
                     {
                         if (D.dialogue[0] != 15)
                             D.getTexte().setDialogue(15);
                     }
                 }
                 else
-                    DS.draw("" + num2, new Vector2(resPos.X + 30, resPos.Y + 15), Color.Red, 0.35f);
+                    DS.draw("" + gain, new Vector2(resPos.X + 30, resPos.Y + 15), Color.Red, 0.35f);
             }
 
             // Onglet
@@ -879,8 +879,8 @@ namespace Diplomatie
             if (D.caseSelect[player].X == -2)
             {
                 DS.setRectangle(DS.IHUD[6], 0, 0, 1, 2);
-                int worldNum = D.caseSelect[player].Y - 5;
-                DS.draw(DS.IHUD[6], new Vector2(705, 400 + worldNum / 3 * 45), Color.Gray, 0.7f);
+                int building = D.caseSelect[player].Y - 5;
+                DS.draw(DS.IHUD[6], new Vector2(705, 400 + building / 3 * 45), Color.Gray, 0.7f);
             }
 
             int z = G.getMenu().getBFly(player);
@@ -904,13 +904,13 @@ namespace Diplomatie
             {
                 if(D.caseSelect[player].X == -2)
                 {
-                    int worldNum = D.caseSelect[player].Y - 5;
-                    string str = D.getTexte().getTexte(45 + worldNum * 2);
+                    int building = D.caseSelect[player].Y - 5;
+                    string str = D.getTexte().getTexte(45 + building * 2);
                     DS.draw(str, new Vector2(705, 560), Color.Black, 0.5f);
-                    str = D.getTexte().getTexte(46 + worldNum * 2);
+                    str = D.getTexte().getTexte(46 + building * 2);
                     DS.draw(str, new Vector2(705, 575), Color.Black, 0.5f);
 
-                    str = D.getTexte().getTexte(124 + worldNum);
+                    str = D.getTexte().getTexte(124 + building);
                     DS.draw(str, new Vector2(705, 545), Color.Black, 0.4f);
                 }
 
@@ -967,11 +967,11 @@ namespace Diplomatie
 
                 if (D.caseSelect[player].X == -2)
                 {
-                    int worldNum = D.caseSelect[player].Y - 5;
+                    int building = D.caseSelect[player].Y - 5;
                     DS.setRectangle(DS.IHUD[6], 0, 0, 1, 2);
-                    // worldNum % 3 picks the block (each 200 px apart) and worldNum / 3 picks the
+                    // building % 3 picks the block (each 200 px apart) and building / 3 picks the
                     // row.
-                    DS.draw(DS.IHUD[6], new Vector2(705, 125 + worldNum / 3 * 45 + worldNum % 3 * 200), Color.Gray, 0.7f);
+                    DS.draw(DS.IHUD[6], new Vector2(705, 125 + building / 3 * 45 + building % 3 * 200), Color.Gray, 0.7f);
                 }
 
                 int z = m.getBFly(player);
@@ -996,12 +996,12 @@ namespace Diplomatie
                     {
                         Vector2 renCasePos = new Vector2(705, 560);
 
-                        int worldNum = D.caseSelect[player].Y - 5;
-                        string str = D.getTexte().getTexte(45 + worldNum * 2);
+                        int building = D.caseSelect[player].Y - 5;
+                        string str = D.getTexte().getTexte(45 + building * 2);
                         DS.draw(str, renCasePos, Color.Black, 0.5f);
-                        str = D.getTexte().getTexte(46 + worldNum * 2);
+                        str = D.getTexte().getTexte(46 + building * 2);
                         DS.draw(str, new Vector2(renCasePos.X, renCasePos.Y + 15), Color.Black, 0.5f);
-                        str = D.getTexte().getTexte(124 + worldNum);
+                        str = D.getTexte().getTexte(124 + building);
                         DS.draw(str, new Vector2(renCasePos.X, renCasePos.Y - 15), Color.Black, 0.4f);
                     }
 

@@ -854,8 +854,8 @@ namespace Diplomatie
                         // Buttons 11..13 choose offering 0..2 for the camp stored in caseSelect.Y.
                         if (but == 11 || but == 12 || but == 13)
                         {
-                            int caseType = D.caseSelect[player].Y;
-                            D.getTown().changeGift(player, caseType, but - 11);
+                            int camp = D.caseSelect[player].Y;
+                            D.getTown().changeGift(player, camp, but - 11);
                         }
                     }
                 }
