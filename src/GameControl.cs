@@ -56,7 +56,7 @@ namespace Diplomatie
                 // to.
                 _CursorPos[i] = new Point(400, 300);
             }
-            // The array from line 34 is replaced here. On Xbox each slot starts on its own pad; on
+            // The array made above is replaced here. On Xbox each slot starts on its own pad; on
             // Windows slot 0 takes the mouse and slots 1..3 take pads 0..2.
             if (G._XBOX)
             {
@@ -544,7 +544,7 @@ namespace Diplomatie
             }
             return false;
         }
-        // Verification des touche pressÃ© pendant le jeux
+        // Verification des touche pressé pendant le jeux
         private void checkGamePress(int player)
         {
             // (false, true) fires on release, so pause toggles once when the button is let go, not
@@ -929,7 +929,7 @@ namespace Diplomatie
             dec = new Point(dec.X * vit, dec.Y * vit);
             D.getWindowManager().movePos(player, dec);
         }
-        // Verification des touche pressÃ© dans les menu
+        // Verification des touche pressé dans les menu
         internal void checkMenuPress(int player)
         {
             Menu menu = G.getMenu();
